@@ -15,6 +15,11 @@ public class VolumeManager : MonoBehaviour
             PlayerPrefs.SetInt("VolumeSounds", 100);
         }
 
+        UpdateVolume();
+    }
+
+    public void UpdateVolume()
+    {
         // Stored volumes are percentages from 0 to 100, scaled to AudioSource's 0 to 1 range.
         if (isSound) 
         {
@@ -23,9 +28,5 @@ public class VolumeManager : MonoBehaviour
         {
             GetComponent<AudioSource>().volume = (float)PlayerPrefs.GetInt("VolumeMusic") / 100;
         }
-    }
-
-    public void UpdateVolume()
-    {
     }
 }

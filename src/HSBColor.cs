@@ -1,0 +1,3 @@
+public struct HSBColor {
+		public float h;
+}
