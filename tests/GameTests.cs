@@ -63,7 +63,7 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void BotListsThePlayersOfOtherTeamsAsEnemies ()
+	public void BotListsThePlayersOfOtherTeamsAsEnemiesAndWalksItsPath ()
 	{
 		Scene ();
 		Player[] players = { Spawn (true, 0, 1, -2), Spawn (false, 1, 1, -2, 2), Spawn (false, 2, 2, 2), Spawn (false, 3, 2, 2, 2) };
@@ -74,6 +74,8 @@ public class GameTests {
 		bot.enemies.Clear ();
 		bot.FindEnemies ();
 		Assert.Equal (players.Skip (1), bot.enemies);
+		Engine.Run (100);
+		Assert.True (Vector3.Distance (bot.transform.position, new Vector3 (-2, 0, 0)) > 1);
 	}
 
 	[Fact]
@@ -84,7 +86,7 @@ public class GameTests {
 		bot.GetComponent<BotMovement> ().walkSpeed = 0;
 		Spawn (false, 1, 2, 5);
 		Spawn (false, 2, 2, 0, 3);
-		while (bot.GetComponent<PlayerAim> ().bullets == 10) {
+		for (int i = 0; i < 300 && bot.GetComponent<PlayerAim> ().bullets == 10; i++) {
 			Engine.Run (1);
 		}
 		Assert.True ((Vector3)((Bullet)Object.FindObjectOfType (typeof(Bullet))).GetComponent<Rigidbody2D> ().velocity == new Vector3 (0, 4, 0));
