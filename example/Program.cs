@@ -5,7 +5,6 @@ using UnityEngine;
 public static class BotTestScene {
 	public static int wallLayer = LayerMask.NameToLayer ("Wall");
 
-	// The scene's objects; BotTest starts on the first frame.
 	public static GameObject Build ()
 	{
 		World ();

@@ -181,6 +181,7 @@ public class BotMovement : PlayerMovement {
 							//Don't stop going to own flag until it's returned
 							if (ownFlag.transform.position != target) {
 								WhereToGo (false);
+								yield break;
 							} else {
 								yield return null;
 							}						

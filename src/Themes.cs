@@ -79,18 +79,18 @@ public class Themes : MonoBehaviour
         // themes can live in one file.
         XmlNode node = doc.SelectSingleNode("//*[@id='" + id + "']");
 
-        backgroundColor = SetColor(backgroundColor, node["Background"].InnerText);
-        bulletColor = SetColor(bulletColor, node["Bullet"].InnerText);
+        backgroundColor = SetColor(backgroundColor, node?["Background"]?.InnerText);
+        bulletColor = SetColor(bulletColor, node?["Bullet"]?.InnerText);
 
-        teamColors[0] = SetColor(teamColors[0], node["Team1"].InnerText);
-        teamNames[0] = SetString(teamNames[0], node["Team1"].Attributes["name"].Value);
+        teamColors[0] = SetColor(teamColors[0], node?["Team1"]?.InnerText);
+        teamNames[0] = SetString(teamNames[0], node?["Team1"]?.Attributes["name"]?.Value);
 
-        teamColors[1] = SetColor(teamColors[1], node["Team2"].InnerText);
-        teamNames[1] = SetString(teamNames[1], node["Team2"].Attributes["name"].Value);
+        teamColors[1] = SetColor(teamColors[1], node?["Team2"]?.InnerText);
+        teamNames[1] = SetString(teamNames[1], node?["Team2"]?.Attributes["name"]?.Value);
 
         // Elements are named Player1 to Player8, one above the array index.
         for (int i = 0; i < playerColors.Length; i++) {
-            playerColors[i] = SetColor(playerColors[i], node["Player" + (i + 1)].InnerText);
+            playerColors[i] = SetColor(playerColors[i], node?["Player" + (i + 1)]?.InnerText);
         }
     }
 

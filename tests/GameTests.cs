@@ -218,11 +218,10 @@ public class GameTests {
 		BotTestScene.World ();
 		Engine.Run (1);
 		string path = Application.dataPath + "/themes.xml", xml = File.ReadAllText (path);
-		Assert.Contains ("<show theme=\"1\" />", xml);
 		Assert.Equal ("#877E76", Themes.colorToHex (Camera.main.backgroundColor));
 
 		int from = xml.IndexOf ("<theme "), to = xml.IndexOf ("</theme>") + 8;
-		string second = xml.Substring (from, to - from).Replace ("\"1\"", "\"2\"").Replace ("#877E76", "#222222").Replace ("Red", "Green");
+		string second = xml.Substring (from, to - from).Replace ("\"1\"", "\"2\"").Replace ("#877E76", "#222222").Replace ("Red", "Green").Replace ("Player8", "Player9");
 		File.WriteAllText (path, xml.Insert (to, second).Replace ("theme=\"1\"", "theme=\"2\""));
 		BotTestScene.World ();
 		Engine.Run (1);
@@ -230,6 +229,10 @@ public class GameTests {
 		Assert.Equal ("#222222", Themes.colorToHex (Camera.main.backgroundColor));
 		Assert.Equal ("Green", themes.GetTeamName (1));
 		Assert.Equal ("#FFA960", Themes.colorToHex (themes.GetPlayerColor (7)));
+		File.WriteAllText (path, xml.Replace ("theme=\"1\"", "theme=\"3\""));
+		BotTestScene.World ();
+		Engine.Run (1);
+		Assert.Equal ("#877E76", Themes.colorToHex (Camera.main.backgroundColor));
 		Assert.Equal (128, ((Color32)Themes.hexToColor ("0xff000080")).a);
 	}
 
