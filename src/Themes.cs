@@ -116,7 +116,7 @@ public class Themes : MonoBehaviour
         XmlWriterSettings settings = new XmlWriterSettings();
         settings.CloseOutput = true;
         settings.Indent = true;
-        settings.IndentChars = ("\t");
+        settings.IndentChars = "\t";
 
         // CloseOutput makes Close also close the file stream.
         XmlWriter writer = XmlWriter.Create(path, settings);
@@ -207,8 +207,7 @@ public class Themes : MonoBehaviour
     /// </summary>
     public static string colorToHex(Color32 color)
     {
-        string hex = "#" + color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
-        return hex;
+        return "#" + color.r.ToString("X2") + color.g.ToString("X2") + color.b.ToString("X2");
     }
 
     /// <summary>
