@@ -43,7 +43,7 @@ public class BotAim : PlayerAim {
 			Vector3 point = Camera.main.WorldToScreenPoint (body.transform.position);
 			pointerDirection = new Vector2 (target.x - point.x, target.y - point.y);
 			// Angle is measured from straight up and rounded to whole degrees before syncing.
-			angle = Mathf.Round (Mathf.Atan2 (-pointerDirection.x, pointerDirection.y) * 57.29578f);
+			angle = Mathf.Round (Mathf.Atan2 (-pointerDirection.x, pointerDirection.y) * Mathf.Rad2Deg);
 			sync.SetAngle (angle);
 			// Lerp factor is Time.time * 0.01, so it clamps to 1 after 100 seconds and the pointer
 			// then snaps.

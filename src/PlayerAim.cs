@@ -22,7 +22,7 @@ public class PlayerAim : MonoBehaviour {
 		{
 			if (player.controllerId == 0 && player.IsAlive ()) {
 				pointerDirection = Input.mousePosition - Camera.main.WorldToScreenPoint (body.position);
-				angle = Mathf.Atan2 (-pointerDirection.x, pointerDirection.y) * 57.29578f;
+				angle = Mathf.Atan2 (-pointerDirection.x, pointerDirection.y) * Mathf.Rad2Deg;
 				sync.SetAngle (angle);
 				pointer.rotation = Quaternion.AngleAxis (angle, Vector3.forward);
 				if (Input.GetButtonDown ("Fire1") && bullets > 0) {

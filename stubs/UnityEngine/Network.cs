@@ -22,7 +22,6 @@ public class NetworkView : Component {
 	public bool isMine = true;
 	public NetworkViewID viewID;
 
-	// At once, here; Others reach nobody.
 	public void RPC (string name, RPCMode mode, params object[] args)
 	{
 		foreach (Component c in gameObject.components.ToArray ()) {

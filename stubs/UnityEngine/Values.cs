@@ -35,7 +35,6 @@ public struct Vector3 {
 	public static Vector3 operator - (Vector3 a, Vector3 b) => new Vector3 (a.x - b.x, a.y - b.y, a.z - b.z);
 	public static Vector3 operator * (Vector3 a, float d) => new Vector3 (a.x * d, a.y * d, a.z * d);
 	public static Vector3 operator / (Vector3 a, float d) => new Vector3 (a.x / d, a.y / d, a.z / d);
-	// Approximate, as in the engine.
 	public static bool operator == (Vector3 a, Vector3 b) => (a - b).magnitude < 1E-05f;
 	public static bool operator != (Vector3 a, Vector3 b) => !(a == b);
 	public override bool Equals (object other) => other is Vector3 v && this == v;
@@ -53,6 +52,7 @@ public struct Quaternion {
 }
 
 public static class Mathf {
+	public const float Rad2Deg = 57.29578f;
 	public static float Round (float f) => (float)Math.Round (f);
 	public static int RoundToInt (float f) => (int)Math.Round (f);
 	public static float Atan2 (float y, float x) => (float)Math.Atan2 (y, x);
