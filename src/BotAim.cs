@@ -32,9 +32,9 @@ public class BotAim : PlayerAim {
 			Vector3 target = new Vector3 ();
 			foreach (Player enemy in bot.enemies) {
 				//Aim for closest enemy
-				float temp = Vector3.Distance (transform.position, enemy.transform.position);
-				if (enemy.IsAlive () && distance > temp) {
-					distance = temp;
+				float enemyDistance = Vector3.Distance (transform.position, enemy.transform.position);
+				if (enemy.IsAlive () && distance > enemyDistance) {
+					distance = enemyDistance;
 					target = Camera.main.WorldToScreenPoint (enemy.transform.position);
 				}
 			}

@@ -66,8 +66,8 @@ public class Bullet : MonoBehaviour {
 			GetComponent<AudioSource>().Play();
 		}
 
-		void SetDirection(Vector3 i){
-			Vector2 newDirection = i.ToVector2 ();
+		void SetDirection(Vector3 inDirection){
+			Vector2 newDirection = inDirection.ToVector2 ();
 			// Without a Rigidbody2D, neither direction nor velocity changes.
 			if (!GetComponent<Rigidbody2D> ()) {
 				return;
